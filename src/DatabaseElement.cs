@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class DatabaseElement
+{
+    public string id;
+    public string name;
+}
