@@ -38,7 +38,7 @@ public class NetworkManager : Singleton<NetworkManager>
     {
         get
         {
-            return "https://app.example-games.example/mathdungeon/";
+            return Environment.GetEnvironmentVariable("DOMAIN_URL") ?? "https://app.example-games.example/mathdungeon/";
         }
     }
 

@@ -68,8 +68,9 @@ public enum Sound
     MONSTER_ROAR = 10, // 10
     PLAYER_ATTACK = 11,// 11
     WALL_BREAK = 12,   // 12
+    MENU_SELECT = 13,  // 13
 
-    NUMBER_OF_SOUNDS    // 13
+    NUMBER_OF_SOUNDS    // 14
 }
 
 public enum VibrationPattern
