@@ -111,7 +111,7 @@ public class LevelManager : Singleton<LevelManager> {
         levels[0][0].locked = false;
 
         //Checking if unlocks for easy difficulty are called
-        if (isLevelUnlocked(Difficulty.EASY, 1) && !isLevelUnlocked(Difficulty.MEDIUM, 0))
+        if (isLevelUnlocked(Difficulty.EASY, 2) && !isLevelUnlocked(Difficulty.MEDIUM, 0))
         {
             UnlockLevel(0, Difficulty.MEDIUM);
             Difficulty tmp = Difficulty.EASY;
