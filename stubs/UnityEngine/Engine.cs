@@ -69,6 +69,8 @@ namespace UnityEngine
         {
             frame++;
             time += delta;
+            Time.time = (float)time;
+            Time.deltaTime = delta;
             Input.BeginFrame();
             foreach (MonoBehaviour b in Live<MonoBehaviour>())
             {
