@@ -19,6 +19,7 @@ public static partial class Scenes
     static void MainMenu()
     {
         Audio();
+        Obj("Camera").AddComponent<Camera>();
         GameObject canvas = Canvas("Canvas");
         var menu = Obj("MainMenu").AddComponent<MainMenu>();
         menu.fadeTime = 0.1f;
