@@ -503,7 +503,7 @@ public class NetworkManager : Singleton<NetworkManager>
     IEnumerator RootPassDownloader() {
         while(true){
             if (u_reg.UsersCount != 0) {//if there are registered users
-                List<User> users = u_reg.GetUsers;
+                List<User> users = new List<User>(u_reg.GetUsers);
                 foreach (User u in users)
                 {
                     login_pars = new Dictionary<string, string>();
