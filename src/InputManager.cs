@@ -143,14 +143,12 @@ public class InputManager : MonoBehaviour
             else
             {
                 Vector3 position = Camera.main.ScreenToViewportPoint(Input.mousePosition) - new Vector3(0.5f, 0.5f, 0.0f);
-                float height = Screen.height;
-                float width = Screen.width;
                 // Splits the screen along its two diagonals into four triangles around the centre.
-                // The height/width slope keeps the split corner to corner on screens that are not
-                // square.
-                if (position.y > position.x * height / width)
+                // In viewport units the corner-to-corner diagonals are y = x and y = -x on any
+                // screen.
+                if (position.y > position.x)
                 {
-                    if (position.y > -position.x * height / width)
+                    if (position.y > -position.x)
                     {
                         SwipeSensing(Direction.UP);
                     }
@@ -161,7 +159,7 @@ public class InputManager : MonoBehaviour
                 }
                 else
                 {
-                    if (position.y > -position.x * height / width)
+                    if (position.y > -position.x)
                     {
                         SwipeSensing(Direction.RIGHT);
                     }

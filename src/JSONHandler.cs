@@ -94,35 +94,32 @@ public class JSONHandler
     }
 
     /// <summary>
-    /// Saves strings newline-joined under key; the loop keeps only the first Length - 1 entries,
-    /// each with a trailing newline.
+    /// Saves the strings under key, each with a trailing newline.
     /// </summary>
     public static void CompressKeys(string key, Array keys)
     {
         string res = String.Empty;
-        int count = 1;
         
         foreach(string s in keys)
         {
-            // With keys {a, b, c} the stored text is "a\nb\n".
-            if(count < keys.Length) res += s + "\n";
-            count++;
+            // With keys {a, b, c} the stored text is "a\nb\nc\n".
+            res += s + "\n";
         }
         
         FileHandler.SetString(key, res);
     }
 
     /// <summary>
-    /// Splits the stored text on newlines; a trailing newline yields a last empty entry.
+    /// Splits the stored text on newlines, leaving out the empty entry after the trailing newline.
     /// </summary>
     public static Queue DecompressKeys(string key)
     {
         string source = FileHandler.GetString(key);
         Queue q = new Queue();
         string[] tokens = source.Split(new string[] {"\n"}, StringSplitOptions.None);
-        foreach (string token in tokens)
+        for (int i = 0; i < tokens.Length - 1; i++)
         {
-            q.Enqueue(token);
+            q.Enqueue(tokens[i]);
         }
         return q;
     }

@@ -66,9 +66,8 @@ public class RoomData
 
     public Answer GetAnswer(int id)
     {
-        // Index 0 fails this check, so GetAnswer(0) returns an empty placeholder rather than the
-        // first answer.
-        if (id > 0 && id < solutions.Count)
+        // An index out of range returns an empty placeholder.
+        if (id >= 0 && id < solutions.Count)
             return solutions[id];
         else
             return new Answer(string.Empty, string.Empty, string.Empty, false);
@@ -76,7 +75,7 @@ public class RoomData
 
     public void SetCorrect(int id)
     {
-        if (id > 0 && id < solutions.Count)
+        if (id >= 0 && id < solutions.Count)
             correct = id;
     }
 
