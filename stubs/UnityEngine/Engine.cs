@@ -148,7 +148,6 @@ namespace UnityEngine
                 Wake(c);
             }
             pendingAwake.Clear();
-            request.isDone = true;
         }
 
         static IEnumerable<T> Live<T>() where T : Component
@@ -422,8 +421,6 @@ namespace UnityEngine
                     return child.done;
                 case WWW www:
                     return www.isDone;
-                case AsyncOperation op:
-                    return op.isDone;
                 default:
                     return true;
             }
@@ -491,11 +488,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             Engine.StopAll(this, methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopAll(this, null);
         }
     }
 }

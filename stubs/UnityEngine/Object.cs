@@ -34,11 +34,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return o != null;
-        }
-
         public override bool Equals(object other)
         {
             return ReferenceEquals(this, other) || (other == null && destroyed);
@@ -47,11 +42,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return base.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return name;
         }
 
         /// <summary>
@@ -268,23 +258,26 @@ namespace UnityEngine
             return c;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>
+        /// The components of the active part of the hierarchy below and with this object.
+        /// </summary>
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>();
-            Collect(found, includeInactive);
+            Collect(found);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found, bool includeInactive)
+        void Collect<T>(List<T> found)
         {
-            if (!includeInactive && !active)
+            if (!active)
             {
                 return;
             }
             found.AddRange(components.OfType<T>());
             foreach (Transform child in transform.children)
             {
-                child.gameObject.Collect(found, includeInactive);
+                child.gameObject.Collect(found);
             }
         }
     }
@@ -319,9 +312,9 @@ namespace UnityEngine
             return go.GetComponents<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
-            return go.GetComponentsInChildren<T>(includeInactive);
+            return go.GetComponentsInChildren<T>();
         }
     }
 
@@ -366,7 +359,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public Transform root

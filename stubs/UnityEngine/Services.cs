@@ -321,7 +321,7 @@ namespace UnityEngine
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
                     fields.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized));
+                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))));
                 }
                 return fields;
             }

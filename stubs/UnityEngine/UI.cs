@@ -162,7 +162,6 @@ namespace UnityEngine
     {
         internal string scene;
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
     }
 
     public class WWWForm
