@@ -39,6 +39,14 @@ public class HomeworkTests : Play, IDisposable
         Until(() => Shown("Play"), 10f);
     }
 
+    // A new start, then Play and Homework.
+    static void ToHomework()
+    {
+        Begin();
+        Do("click Play");
+        Do("click Homework");
+    }
+
     static void Login(string user, string password)
     {
         Do("type User " + user);
@@ -65,9 +73,7 @@ public class HomeworkTests : Play, IDisposable
     {
         for (int start = 0; start < 2; start++)
         {
-            Begin();
-            Do("click Play");
-            Do("click Homework");
+            ToHomework();
             Assert.True(Shown("LoginScreen") && !Shown("ModeMenu"));
             if (start == 0)
             {
@@ -92,9 +98,7 @@ public class HomeworkTests : Play, IDisposable
     public void TwoClassesAskForOneOneClassGoesStraightToItsLessons()
     {
         Serve();
-        Begin();
-        Do("click Play");
-        Do("click Homework");
+        ToHomework();
         Login("anna", "anna1");
         Until(() => Shown("ClassSelect"), 1f);
         Assert.Equal("Class 3A,Math Club", Texts("Name"));
@@ -111,9 +115,7 @@ public class HomeworkTests : Play, IDisposable
         Assert.Equal("24 : 6 = ?", Find<GameManager>().problemStatement.text);
 
         PlayerPrefs.DeleteAll();
-        Begin();
-        Do("click Play");
-        Do("click Homework");
+        ToHomework();
         Login("marco", "marco1");
         Until(() => Shown("LessonSelect"), 1f);
         Assert.Equal("Additions,Subtractions", Texts("Name"));
@@ -148,9 +150,7 @@ public class HomeworkTests : Play, IDisposable
     public void HomeworkPlaysTheLessonAndReportsEachAnswerInItsSession()
     {
         Serve();
-        Begin();
-        Do("click Play");
-        Do("click Homework");
+        ToHomework();
         Login("marco", "marco1");
         PlayAdditions(4);
         Until(() => Shown("EndGameReport(Clone)"), 10f);
@@ -195,16 +195,12 @@ public class HomeworkTests : Play, IDisposable
             Until(() => Shown(user == "marco" ? "LessonSelect" : "ClassSelect"), 1f);
             if (user == "marco")
             {
-                Begin();
-                Do("click Play");
-                Do("click Homework");
+                ToHomework();
                 Assert.False(Shown("LoginScreen"));
                 Until(() => Shown("LessonSelect"), 1f);
             }
         }
-        Begin();
-        Do("click Play");
-        Do("click Homework");
+        ToHomework();
         Assert.Equal("marco,anna", Texts("Name"));
         Do("click anna");
         Until(() => Shown("ClassSelect"), 1f);
