@@ -30,11 +30,13 @@ public class RoomGenerator : MonoBehaviour
         // check for multiply or divide operations to lower diff below 30
         foreach(Operators op in ops)
         {
-            // Multiply and divide cap diff at 30 to keep products and quotients small.
+            // Multiply and divide cap diff at 30 to keep products and quotients small, and at 26 on
+            // EASY, where a higher diff lifts the lowest draw above the factors' window.
             if (op == Operators.MULTI || op == Operators.DIVS)
             {
-                if (diff > 30)
-                    diff = 30;
+                int cap = hardness == Difficulty.EASY ? 26 : 30;
+                if (diff > cap)
+                    diff = cap;
                 break;
             }
         }

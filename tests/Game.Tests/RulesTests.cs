@@ -99,6 +99,10 @@ public class RulesTests : Play
         Assert.False(levels.isLevelUnlocked(Difficulty.EASY, 4) || levels.isLevelUnlocked(Difficulty.HARD, 0));
         Assert.Equal(5, levels.GetLevelTotalCoins(Difficulty.EASY));
         Assert.False(levels.GetNextDiffUnlock(out _));
+
+        levels.UnlockLevel(2, Difficulty.MEDIUM);
+        Restart();
+        Assert.True(LevelManager.Instance.isLevelUnlocked(Difficulty.HARD, 0));
     }
 
     [Fact]
@@ -110,7 +114,7 @@ public class RulesTests : Play
         {
             foreach (Difficulty hardness in Enum.GetValues(typeof(Difficulty)))
             {
-                foreach (int level in new[] { 1, 13 })
+                foreach (int level in Enumerable.Range(1, 50))
                 {
                     // Only the first n_ops operators are drawn from.
                     RoomData room = generator.GenerateRoom(new ProblemInput("7", "n", level, ops, 1), hardness);
