@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -96,9 +97,29 @@ public class EndGameReport : MonoBehaviour
             room_counter.text = correct.ToString();
         }
         score_counter_text.text = _score_counter.ToString();
-        // Both panels start fully transparent.
+        // Both panels start fully transparent, then fade in.
         background.alpha = 0f;
         report_panel.alpha = 0f;
+        StartCoroutine("EndGameCycle");
+    }
+
+    /// <summary>
+    /// Fades the background in, then the report panel.
+    /// </summary>
+    private IEnumerator EndGameCycle()
+    {
+        while (Mathf.Abs(background.alpha - 1f) > 0.1f)
+        {
+            background.alpha = Mathf.Lerp(background.alpha, 1f, wait_time / fade_duration);
+            yield return wait;
+        }
+        background.alpha = 1f;
+        while (Mathf.Abs(report_panel.alpha - 1f) > 0.1f)
+        {
+            report_panel.alpha = Mathf.Lerp(report_panel.alpha, 1f, wait_time / fade_duration);
+            yield return wait;
+        }
+        report_panel.alpha = 1f;
     }
 
     private void FillCounterText(Text output, int value, int base_value)

@@ -144,6 +144,7 @@ public class LevelManager : Singleton<LevelManager> {
             {
                 bool wasLocked = levels[(int)diff + 1][0].locked;
                 levels[(int)diff + 1][0].locked = false;
+                JSONHandler.WriteLevels(levels[(int)diff + 1], (Difficulty)((int)diff + 1));
                 Debug.Log("Level " + 0 + " " + (Difficulty)((int)diff + 1) + " unlocked");
                 // Queues the alert only on the first unlock, so replaying later levels does not
                 // repeat it.

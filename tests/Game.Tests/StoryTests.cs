@@ -203,6 +203,8 @@ public class StoryTests : Play
         }
         Until(() => Shown("EndGameReport(Clone)"), 10f);
         Assert.Equal(3, Find<EndGameReport>().GetComponentsInChildren<Image>().Count(i => i.sprite.name == "BadgeFull"));
+        CanvasGroup[] panels = Find<EndGameReport>().GetComponentsInChildren<CanvasGroup>();
+        Until(() => panels.All(p => p.alpha == 1f), 5f);
         Do("click Retry");
         Ready();
         Assert.False(Shown("EndGameReport(Clone)"));
