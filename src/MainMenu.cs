@@ -384,11 +384,16 @@ public class MainMenu : MonoBehaviour {
     {
         userMenu.SetActive(false);
         NetErrors error = NetErrors.NONE;
-        // On a failed login the user menu stays hidden and no message is shown.
+        // On a failed login the error is shown and the login form opens.
         netManager.Login(user, out error, false);
         if(error == NetErrors.NONE)
         {
             StartCoroutine("GetClasses");
+        }
+        else
+        {
+            CheckError(error);
+            AddUser();
         }
     }
     public void AddUser()

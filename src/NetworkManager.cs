@@ -506,7 +506,7 @@ public class NetworkManager : Singleton<NetworkManager>
                 List<User> users = new List<User>(u_reg.GetUsers);
                 foreach (User u in users)
                 {
-                    login_pars = new Dictionary<string, string>();
+                    Dictionary<string, string> login_pars = new Dictionary<string, string>();
                     login_pars.Add("us_name", u.username);//add username
                     login_pars.Add("us_psw", u.password);//add password
                     login_pars.Add("app_id",  NetworkConfig.AppID);//add app name

@@ -124,7 +124,7 @@ namespace Server
             {
                 case "login.php":
                     // expire is always empty: the whiteboard licence activation is refused.
-                    return LoggedIn + "\n[user]" + Json(new { user.id, user.name, user.subus_id, user.username, user.name_surname, user.email, user.teacher, root_pass = "", expire = "" });
+                    return LoggedIn + "\n[user]" + Json(new { user.id, user.name, user.subus_id, user.username, user.name_surname, user.email, user.teacher, root_pass = RootPass(user), expire = "" });
                 case "getClasses.php":
                     return LoggedIn + string.Concat(classes.Select(c => "\n[classes]" + Json(new { c.id, c.name, c.creator_id, email = data.users.FirstOrDefault(u => u.id == c.creator_id)?.email ?? "" })));
                 case "getLesson.php":
@@ -149,13 +149,7 @@ namespace Server
                     return LoggedIn;
                 }
                 case "getRootPass.php":
-                {
-                    string salt1 = Salt();
-                    string salt2 = Salt();
-                    // As User.CheckRootPass: MD5(SHA1(password + salt1) + salt2), lowercase hex.
-                    string hash = Hash(MD5.HashData, Hash(SHA1.HashData, user.root_password + salt1) + salt2);
-                    return LoggedIn + "\n[user]" + Json(new { user_id = user.id, root_pass = hash + ":" + salt1 + ":" + salt2 });
-                }
+                    return LoggedIn + "\n[user]" + Json(new { user_id = user.id, root_pass = RootPass(user) });
                 case "startSession.php":
                     form["id"] = (Sessions.Count + 1).ToString(); // only this thread adds sessions
                     Keep(Sessions, "session", form);
@@ -169,6 +163,14 @@ namespace Server
                 default:
                     return LoggedOut;
             }
+        }
+
+        // As User.CheckRootPass: hash:salt1:salt2, the hash MD5(SHA1(root password + salt1) + salt2) in lowercase hex.
+        static string RootPass(UserData user)
+        {
+            string salt1 = Salt();
+            string salt2 = Salt();
+            return Hash(MD5.HashData, Hash(SHA1.HashData, user.root_password + salt1) + salt2) + ":" + salt1 + ":" + salt2;
         }
 
         // A room's JSON followed by its answers; answer ids are the room id plus the answer's number.

@@ -122,19 +122,23 @@ public class HomeworkTests : Play, IDisposable
         Assert.False(Shown("ClassSelect"));
     }
 
-    // Plays lesson Additions (marco's one class), picking these answers in turn.
-    void PlayAdditions(int rooms)
+    // Plays lesson Additions (marco's one class), picking these answers in turn; from a room past
+    // the first, it goes on in the open session.
+    void PlayAdditions(int rooms, int from = 0)
     {
         string[] problems = { "12 + 7 = ?", "25 + 16 = ?", "8 + 9 = ?", "33 + 48 = ?" };
         string[][] answers = { new[] { "19", "18", "21" }, new[] { "39", "31", "41" }, new[] { "16", "17", "18" }, new[] { "71", "82", "81" } };
         string[] picks = { "19", "39", "17", "81" };
-        Until(() => Shown("LessonSelect"), 1f);
-        Await(() => !NetworkManager.Instance.isSendigData); // a first login's root password fetch
-        int opened = server.Sessions.Count + 1;
-        Do("click Additions");
-        Do("click Select");
-        Await(() => server.Sessions.Count == opened && !NetworkManager.Instance.isSendigData); // the session is open
-        for (int i = 0; i < rooms; i++)
+        if (from == 0)
+        {
+            Until(() => Shown("LessonSelect"), 1f);
+            Await(() => !NetworkManager.Instance.isSendigData); // a first login's root password fetch
+            int opened = server.Sessions.Count + 1;
+            Do("click Additions");
+            Do("click Select");
+            Await(() => server.Sessions.Count == opened && !NetworkManager.Instance.isSendigData); // the session is open
+        }
+        for (int i = from; i < rooms; i++)
         {
             Until(() => Find<TimerBar>() != null && Find<TimerBar>().started, 10f);
             Assert.Equal(problems[i], Texts("Problem"));
@@ -178,6 +182,43 @@ public class HomeworkTests : Play, IDisposable
         Assert.Equal(server.Sessions[1]["id"], server.Stopped[1]["session_id"]);
         Assert.Equal(server.Sessions[1]["id"], server.Statistics.Last()["session_id"]);
         Assert.Equal(5, server.Statistics.Count);
+    }
+
+    // With the server, a new start that saves two users: marco, then anna.
+    void SaveMarcoAndAnna()
+    {
+        Serve();
+        Begin();
+        NetworkManager.Instance.Login("marco", "marco1", out NetErrors error);
+        NetworkManager.Instance.Login("anna", "anna1", out error);
+    }
+
+    [Fact]
+    public void SessionKeepsItsUserPastTheRootPasswordRound()
+    {
+        SaveMarcoAndAnna();
+        ToHomework();
+        Do("click marco");
+        PlayAdditions(1);
+        Do("click Pause");
+        int fetched = server.Requests.Count(r => r == "getRootPass.php");
+        Engine.Frame(600f); // the saved users' root passwords are fetched again
+        Await(() => server.Requests.Count(r => r == "getRootPass.php") == fetched + 2 && !NetworkManager.Instance.isSendigData);
+        Do("click Resume");
+        PlayAdditions(2, 1);
+        Await(() => server.Statistics.Count == 2);
+        Assert.All(server.Statistics, s => Assert.True(s["us_name"] == "marco" && s["cl_id"] == "11" && s["les_id"] == "21"));
+    }
+
+    [Fact]
+    public void ChosenSavedUserOfflineShowsTheErrorAndTheLoginForm()
+    {
+        SaveMarcoAndAnna();
+        Environment.SetEnvironmentVariable("DOMAIN_URL", "http://127.0.0.1:9/");
+        ToHomework();
+        Do("click anna");
+        Assert.Equal("Niente connessione!", Texts("Message"));
+        Assert.True(Shown("LoginScreen") && !Shown("UserMenu"));
     }
 
     [Fact]
@@ -235,6 +276,9 @@ public class HomeworkTests : Play, IDisposable
         Await(() => anna.root_pass.Contains(':') && prof.root_pass.Contains(':'));
         Assert.True(anna.CheckRootPass("annaroot") && prof.CheckRootPass("profroot"));
         Assert.False(anna.CheckRootPass("profroot") || prof.CheckRootPass("prof1"));
+
+        NetworkManager.Instance.Login("anna", "anna1", out error); // the login's own answer is kept
+        Assert.True(anna.CheckRootPass("annaroot") && !anna.CheckRootPass("marcoroot"));
     }
 
     [Fact]
