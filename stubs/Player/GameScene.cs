@@ -35,7 +35,7 @@ public static partial class Scenes
             .Set("expansionTime", 0.5f).Set("movementTime", 0.5f)
             .Set("cells_x", new System.Collections.Generic.List<float> { 0f, 19f, 38f, 57f, 76f, 95f, 114f });
 
-        RectTransform pause = Button("Pause", roomUI).At(1850f, 1010f).Size(100f, 100f).transform;
+        RectTransform pause = Button("Pause", roomUI).At(Screen.width - 70f, Screen.height - 70f).Size(100f, 100f).transform;
         GameObject success = Text("Success", canvas, "Giusto!", 60, false).gameObject;
         GameObject error = Text("Error", canvas, "Sbagliato!", 60, false).gameObject;
         GameObject timeOver = Text("TimeOver", canvas, "Tempo scaduto!", 60, false).gameObject;

@@ -44,7 +44,7 @@ public static class Player
             if (now >= waitUntil && commands.TryTake(out string command))
             {
                 waitUntil = now + Run(command);
-                running = !command.Trim().Equals("quit");
+                running = running && !command.Trim().Equals("quit"); // Application.Quit may have ended it
             }
             else if (now >= waitUntil && commands.IsCompleted)
             {
@@ -109,13 +109,14 @@ public static class Player
     }
 
     /// <summary>
-    /// Invokes the active button named name, or else the one whose label reads name.
+    /// Invokes the active button named name, or else the one whose label reads name; of several,
+    /// the newest, shown on top.
     /// </summary>
     public static string Click(string name)
     {
         Button[] buttons = Active<Button>().ToArray();
-        Button button = buttons.FirstOrDefault(b => b.name == name)
-            ?? buttons.FirstOrDefault(b => b.GetComponentsInChildren<MyText>().Any(t => t.text == name));
+        Button button = buttons.LastOrDefault(b => b.name == name)
+            ?? buttons.LastOrDefault(b => b.GetComponentsInChildren<MyText>().Any(t => t.text == name));
         if (button == null)
         {
             return "No active button " + name;
@@ -144,6 +145,11 @@ public static class Player
     static void Show(Transform t, int depth, StringBuilder text)
     {
         text.Append(' ', depth * 2).Append(t.name);
+        CanvasGroup group = t.GetComponent<CanvasGroup>();
+        if (group != null && group.alpha < 1f)
+        {
+            text.Append(" (alpha ").Append(group.alpha.ToString("0.00", CultureInfo.InvariantCulture)).Append(')');
+        }
         MyText label = t.GetComponent<MyText>();
         Button button = t.GetComponent<Button>();
         InputField input = t.GetComponent<InputField>();
