@@ -104,21 +104,17 @@ public class EndGameReport : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the background in, then the report panel.
+    /// Fades the background and the report panel in together.
     /// </summary>
     private IEnumerator EndGameCycle()
     {
-        while (Mathf.Abs(background.alpha - 1f) > 0.1f)
-        {
-            background.alpha = Mathf.Lerp(background.alpha, 1f, wait_time / fade_duration);
-            yield return wait;
-        }
-        background.alpha = 1f;
         while (Mathf.Abs(report_panel.alpha - 1f) > 0.1f)
         {
+            background.alpha = Mathf.Lerp(background.alpha, 1f, wait_time / fade_duration);
             report_panel.alpha = Mathf.Lerp(report_panel.alpha, 1f, wait_time / fade_duration);
             yield return wait;
         }
+        background.alpha = 1f;
         report_panel.alpha = 1f;
     }
 
