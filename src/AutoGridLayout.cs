@@ -26,8 +26,8 @@ public class AutoGridLayout : GridLayoutGroup
 		base.CalculateLayoutInputHorizontal();
 		float num = -1f;
 		float num2 = -1f;
-		// Only one dimension is fixed; the other is derived from child count. Example: 7 children
-		// with 3 columns gives ceil(7/3) = 3 rows.
+		// Only one dimension is fixed; the other is derived from child count, at least 1. Example:
+		// 7 children with 3 columns gives ceil(7/3) = 3 rows.
 		if (m_IsColumn)
 		{
 			num = m_Column;
@@ -37,7 +37,7 @@ public class AutoGridLayout : GridLayoutGroup
 			{
 				num = 1f;
 			}
-			num2 = Mathf.CeilToInt((float)base.transform.childCount / num);
+			num2 = Mathf.Max(1, Mathf.CeilToInt((float)base.transform.childCount / num));
 		}
 		else
 		{
@@ -46,7 +46,7 @@ public class AutoGridLayout : GridLayoutGroup
 			{
 				num2 = 1f;
 			}
-			num = Mathf.CeilToInt((float)base.transform.childCount / num2);
+			num = Mathf.Max(1, Mathf.CeilToInt((float)base.transform.childCount / num2));
 		}
 		float y = base.rectTransform.rect.height - (num2 - 1f) * base.spacing.y - (float)(base.padding.top + base.padding.bottom);
 		float x = base.rectTransform.rect.width - (num - 1f) * base.spacing.x - (float)(base.padding.right + base.padding.left);

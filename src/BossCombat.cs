@@ -151,7 +151,7 @@ public class BossCombat : MonoBehaviour
                 {
                     t += Time.deltaTime/movement_time;
                 }
-                explorer.transform.position = clp.Lerp(explorer.transform.localPosition, targets[targetid].localPosition, t);
+                explorer.transform.localPosition = clp.Lerp(explorer.transform.localPosition, targets[targetid].localPosition, t);
                 explorer.transform.localRotation = clp.GetOrientation(explorer.transform.localPosition, targetid-old_target);
                 yield return null;
             }

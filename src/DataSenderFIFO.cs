@@ -19,7 +19,7 @@ public class DataSenderFIFO {
     public void Push(ProblemSolutionData data) {
         string json = JsonUtility.ToJson(data);
         Debug.Log("Queued data for " + data.url);
-        string key = DateTime.Now.GetHashCode().ToString();
+        string key = Guid.NewGuid().ToString();
         keys.Enqueue(key);
         FileHandler.SetString(key, json);
         Array arr = Array.CreateInstance(typeof(string), keys.Count);

@@ -108,8 +108,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// If a second GameManager exists, this object is destroyed, but instance is still set to this
-    /// and setup continues.
+    /// If a second GameManager exists, this object is destroyed and skips its setup.
     /// </summary>
     void Awake()
     {
@@ -118,6 +117,7 @@ public class GameManager : MonoBehaviour
         if (instance != null && instance != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         instance = this;
         game_paused = false;
@@ -468,8 +468,8 @@ public class GameManager : MonoBehaviour
         yield return StartCoroutine(WaitForPause());
         Debug.Log(current_room);
         // current_room is reset to 0 only when a level has just been completed, so this is the
-        // end-of-level test.
-        if (current_room == 0)
+        // end-of-level test; only a story level ends with a report.
+        if (current_room == 0 && selected_mode == GameModes.STORY)
         {
             Debug.Log("Level ended");
             success.SetActive(false);

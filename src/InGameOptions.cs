@@ -67,8 +67,8 @@ public   class InGameOptions : MonoBehaviour {
 	public void ToggleOptions () {
 
 		options_open = !options_open;
-		// Started by name, so it can be stopped by name; a second toggle during motion runs two
-		// cycles that pull toward different targets.
+		// Started by name, so a toggle during motion stops the running cycle first.
+		StopCoroutine ("OpenCloseCycle");
 		StartCoroutine ("OpenCloseCycle");
 
 	}

@@ -84,6 +84,7 @@ public class LevelManager : Singleton<LevelManager> {
             {
                 levels[0][i] = new LevelData(pastLevels[i]);
             }
+            JSONHandler.WriteLevels(levels[0], Difficulty.EASY);
             FileHandler.DeleteKey("StoryLevels");
             n++;
         }

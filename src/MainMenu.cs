@@ -221,15 +221,14 @@ public class MainMenu : MonoBehaviour {
     {
         if (overwrite)
         {
-            // Destroying the component, not its GameObject, leaves the popup object in the scene
-            // but lets the length check below pass.
+            // The old popups go at the end of the frame, so the new one is made without the check.
             Object[] objs = FindObjectsOfType(typeof(PopUpMessage));
             foreach(Object pM in objs)
             {
-                Destroy(pM);
+                Destroy(((PopUpMessage)pM).gameObject);
             }
         }        
-        if (FindObjectsOfType(typeof(PopUpMessage)).Length == 0)
+        if (overwrite || FindObjectsOfType(typeof(PopUpMessage)).Length == 0)
         {
             currentPopUp = (GameObject)Instantiate(popUpPrefab);
             currentPopUp.transform.localScale = Vector3.one;

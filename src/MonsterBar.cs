@@ -97,6 +97,10 @@ public   class MonsterBar : MonoBehaviour {
 
 		}
 
+		for (int i = 0; i < 7; i++) {
+			cell_positions [i] = cell (i);
+		}
+
 		cell_dimensions = cells [0].GetComponent <RectTransform> ().sizeDelta;
 
 		cell_positions [7] = cell (6) + new Vector3 (19, 0, 0);

@@ -268,9 +268,9 @@ public   class MyText : MonoBehaviour {
             size_sum.x /= borders.width;
             size_sum.y /= borders.height;
 
-            // Setting fontSize here already calls ResizeText; the ratio is total glyph size over
-            // the box size, truncated to an integer.
-            fontSize = (int)(size_sum.x < size_sum.y ? size_sum.x : size_sum.y);
+            // Setting fontSize here already calls ResizeText; the size is divided by the ratio of
+            // total glyph size over the box size, then truncated to an integer.
+            fontSize = (int)(_font_size / (size_sum.x < size_sum.y ? size_sum.x : size_sum.y));
 
             ResizeText();
 

@@ -432,7 +432,7 @@ public class NetworkManager : Singleton<NetworkManager>
     public static void SendEndLevelReport(int solved, int passed, int endDistance, int score, int levelNumber)
     {
         sessionEndSent = false;
-        string _event = "New Game";
+        string _event = "Level Ended";
         Dictionary<string, object> data = new Dictionary<string, object>();
 
         data.Add("Mode", GameManager.Instance.selected_mode);
@@ -485,9 +485,14 @@ public class NetworkManager : Singleton<NetworkManager>
                 
                 if (data.url == start_session_url) {
                     string[] entries = www.text.Split(new string[] { "\n[session]" }, StringSplitOptions.None);
-                    string json = entries[1];
-                    current_session = ((DatabaseElement)JsonUtility.FromJson(json, typeof(DatabaseElement))).id;
+                    if (entries.Length > 1)//a failed start has no session: it is sent again
+                    {
+                        string json = entries[1];
+                        current_session = ((DatabaseElement)JsonUtility.FromJson(json, typeof(DatabaseElement))).id;
+                    }
                 }
+                if (!www.text.Contains("{\"logged\":true}"))
+                    yield return new WaitForSeconds(5f);//waits before sending again
             }
             while(!www.text.Contains("{\"logged\":true}"));//if the session is invalid, it resends the request
             fifo.Pop();//if the message was sent succesfully, the data is removed from the queue
@@ -646,7 +651,7 @@ public class NetworkManager : Singleton<NetworkManager>
             }
             i++;
         }
-        if (class_list.Count == 0)
+        if (class_list.Count == 0 && error == NetErrors.NONE)
             error = NetErrors.EMPTY;
 
         return class_list;
@@ -680,7 +685,7 @@ public class NetworkManager : Singleton<NetworkManager>
             i++;
         }
 
-        if (les_list.Count == 0)
+        if (les_list.Count == 0 && error == NetErrors.NONE)
             error = NetErrors.EMPTY;
 
         return les_list;
@@ -694,6 +699,12 @@ public class NetworkManager : Singleton<NetworkManager>
         text_ws = wwwPost(exercises_url, login_pars, out error).text;
 
         string[] entries = text_ws.Split(new string[] { "\n[ex]" }, StringSplitOptions.None);
+        if (entries.Length < 2)
+        {
+            if (error == NetErrors.NONE)
+                error = NetErrors.EMPTY;
+            return;
+        }
 
         FileHandler.SetString("Map", entries[1]);
     }

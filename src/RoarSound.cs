@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RoarSound : StateMachineBehaviour
 {
-    void OnStateEnter(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
     {
         Singleton<AudioManager>.Instance.PlaySound(Sound.MONSTER_ROAR, false, true);
     }

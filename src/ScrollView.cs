@@ -40,11 +40,11 @@ public class ScrollView : MonoBehaviour
         // Updates only when the pointer moved more than 0.1 world units since the last frame.
         if (touched && Vector2.Distance(lastPositon, point) > .1f)
         {
-            // The offset added each frame is measured from the press point, so holding still after
-            // a drag keeps scrolling at the same speed.
+            // The offset added each frame is measured from the press point or the last step's.
             if (scrollPosition <= Mathf.Abs(content.rect.height - mask.rect.height)
                 && scrollPosition >= 0)
                 scrollPosition += 1.3f * (point.y - start.y);
+            start = point;
 
             // Clamps back into range, since a step can overshoot either end.
             if (scrollPosition >= Mathf.Abs(content.rect.height - mask.rect.height))

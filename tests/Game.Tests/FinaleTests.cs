@@ -72,7 +72,9 @@ public class FinaleTests : Play
         FileHandler.SetInt("CurrentLevel", 5);
         Load("Boss");
         HealthBar player = Health("PlayerHealth");
-        Answer(false);
+        GameObject("Arena").transform.position = new Vector3(5f, 0f, 0f); // the explorer runs in the arena's space
+        Until(() => Find<TimerBar>().started);
+        Do("key " + (Find<BossManager>().correctDirection == Direction.LEFT ? "right" : "left"));
         Until(() => player.currentHP == 2);
         Until(() => Find<TimerBar>().started);
         Until(() => player.currentHP == 1);

@@ -120,11 +120,17 @@ public class HomeworkTests : Play, IDisposable
         Until(() => Shown("LessonSelect"), 1f);
         Assert.Equal("Additions,Subtractions", Texts("Name"));
         Assert.False(Shown("ClassSelect"));
+
+        Environment.SetEnvironmentVariable("DOMAIN_URL", "http://127.0.0.1:9/");
+        Do("click Additions");
+        Do("click Select");
+        Assert.Equal("Niente connessione!", Texts("Message"));
+        Assert.True(Shown("LessonSelect") && SceneManager.GetActiveScene().name == "MainMenu");
     }
 
     // Plays lesson Additions (marco's one class), picking these answers in turn; from a room past
-    // the first, it goes on in the open session.
-    void PlayAdditions(int rooms, int from = 0)
+    // the first, it goes on in the open session. What is chosen runs once the lesson's map has come.
+    void PlayAdditions(int rooms, int from = 0, Action chosen = null)
     {
         string[] problems = { "12 + 7 = ?", "25 + 16 = ?", "8 + 9 = ?", "33 + 48 = ?" };
         string[][] answers = { new[] { "19", "18", "21" }, new[] { "39", "31", "41" }, new[] { "16", "17", "18" }, new[] { "71", "82", "81" } };
@@ -135,7 +141,9 @@ public class HomeworkTests : Play, IDisposable
             Await(() => !NetworkManager.Instance.isSendigData); // a first login's root password fetch
             int opened = server.Sessions.Count + 1;
             Do("click Additions");
-            Do("click Select");
+            Player.Click("Select");
+            chosen?.Invoke();
+            Engine.Frame(Step);
             Await(() => server.Sessions.Count == opened && !NetworkManager.Instance.isSendigData); // the session is open
         }
         for (int i = from; i < rooms; i++)
@@ -174,14 +182,41 @@ public class HomeworkTests : Play, IDisposable
         Until(() => Shown("Play"), 2f);
         Do("click Play");
         Do("click Homework");
-        PlayAdditions(1);
+        // With its first room on a floor of its own, the lesson goes on to the second floor.
+        PlayAdditions(2, 0, () =>
+        {
+            string map = FileHandler.GetString("Map");
+            int cut = map.IndexOf("\n[0]");
+            FileHandler.SetString("Map", map.Remove(cut, 4).Insert(cut, "\n[1]"));
+        });
+        Assert.False(Shown("EndLevelReport(Clone)") || FileHandler.HasKey("CurrentLevel"));
         Do("click Pause");
         Do("click MainMenu");
         Until(() => Shown("StartScreen"), 1f);
         Await(() => server.Stopped.Count == 2);
         Assert.Equal(server.Sessions[1]["id"], server.Stopped[1]["session_id"]);
         Assert.Equal(server.Sessions[1]["id"], server.Statistics.Last()["session_id"]);
-        Assert.Equal(5, server.Statistics.Count);
+        Assert.Equal(6, server.Statistics.Count);
+    }
+
+    [Fact]
+    public void SessionStartedWhileTheServerIsAwayIsSentAgainAFewSecondsApart()
+    {
+        Serve();
+        ToHomework();
+        Login("marco", "marco1");
+        PlayAdditions(1, 0, () =>
+        {
+            server.Stop();
+            for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < 0.5; Engine.Frame(0f))
+            {
+            }
+            Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("WWW Error"));
+            server = GameServer.Start(server.Url);
+            Frames(6f);
+        });
+        Await(() => server.Statistics.Count == 1);
+        Assert.Equal(server.Sessions.Single()["id"], server.Statistics[0]["session_id"]);
     }
 
     // With the server, a new start that saves two users: marco, then anna.

@@ -103,6 +103,14 @@ public class RulesTests : Play
         levels.UnlockLevel(2, Difficulty.MEDIUM);
         Restart();
         Assert.True(LevelManager.Instance.isLevelUnlocked(Difficulty.HARD, 0));
+
+        // An old save under one key is moved to easy's own key at the next start, and kept.
+        PlayerPrefs.DeleteAll();
+        FileHandler.SetString("StoryLevels", JsonUtility.ToJson(new LevelData(false, "+", 0)) + "[lvl]\n" + JsonUtility.ToJson(new LevelData(false, "-", 0)));
+        Restart();
+        Assert.True(LevelManager.Instance.isLevelUnlocked(Difficulty.EASY, 1));
+        Restart();
+        Assert.True(LevelManager.Instance.isLevelUnlocked(Difficulty.EASY, 1) && !FileHandler.HasKey("StoryLevels"));
     }
 
     [Fact]

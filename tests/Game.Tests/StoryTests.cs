@@ -231,6 +231,11 @@ public class StoryTests : Play
         Do("click Options");
         Frames(1f);
         Assert.Equal(100f, Find<InGameOptions>().music.transform.localPosition.y);
+        Do("click Options");
+        Do("click Options"); // open again while closing: it goes back out without turning
+        Transform music = Find<InGameOptions>().music.transform;
+        float y = music.localPosition.y;
+        Until(() => { Assert.True(music.localPosition.y >= y, "turned back"); y = music.localPosition.y; return y == 100f; }, 2f);
         Do("click Music");
         Do("click Effects");
         Assert.True(Shown("MusicBarred") && Find<AudioManager>().isThemeMuted && Find<AudioManager>().isSFXMuted);
