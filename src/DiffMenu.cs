@@ -29,15 +29,15 @@ public class DiffMenu : MonoBehaviour
             // easy's interactable state is left as is.
             case GameModes.STORY:
                 easyButton.onClick.RemoveAllListeners();
-                easyButton.onClick.AddListener(delegate { CallStoryMeny(Difficulty.EASY); });
+                easyButton.onClick.AddListener(delegate { CallStoryMenu(Difficulty.EASY); });
                 mediumButton.onClick.RemoveAllListeners();
                 mediumButton.interactable = Singleton<LevelManager>.Instance.isLevelUnlocked(Difficulty.MEDIUM, 0);
                 Debug.Log("MediumButton: " + mediumButton.interactable);
-                mediumButton.onClick.AddListener(delegate { CallStoryMeny(Difficulty.MEDIUM); });
+                mediumButton.onClick.AddListener(delegate { CallStoryMenu(Difficulty.MEDIUM); });
                 hardButton.onClick.RemoveAllListeners();
                 hardButton.interactable = Singleton<LevelManager>.Instance.isLevelUnlocked(Difficulty.HARD, 0);
                 Debug.Log("HardButton: " + hardButton.interactable);
-                hardButton.onClick.AddListener(delegate { CallStoryMeny(Difficulty.HARD); });
+                hardButton.onClick.AddListener(delegate { CallStoryMenu(Difficulty.HARD); });
                 break;
             // Any other mode enables all three and starts a game directly.
             default:
@@ -58,7 +58,7 @@ public class DiffMenu : MonoBehaviour
     /// Stores the difficulty, opens the story menu filled for it and makes this menu the screen to
     /// return to, then hides itself.
     /// </summary>
-    public void CallStoryMeny(Difficulty diff)
+    public void CallStoryMenu(Difficulty diff)
     {
         mainMenu.selected_mode = GameModes.STORY;
         FileHandler.SetInt("Diff", (int)diff);

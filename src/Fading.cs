@@ -9,7 +9,7 @@ public class Fading : MonoBehaviour {
 	private bool fading;
     private int destination_alpha;
 	private WaitForSeconds wait;
-	private bool _intemission_mode;
+	private bool _intermission_mode;
 	public bool paused;
 
 	// Use this for initialization
@@ -45,7 +45,7 @@ public class Fading : MonoBehaviour {
 
 	public void EnterIntermission()
 	{
-		_intemission_mode = true;
+		_intermission_mode = true;
 	}
 
 	private IEnumerator Fade() 
@@ -53,7 +53,7 @@ public class Fading : MonoBehaviour {
 		fading = true;
 		while (GetDistance()>0.05f) 
 		{
-			if (_intemission_mode)
+			if (_intermission_mode)
 			{
 				var color = renderer2D.color;
 				color.a = Mathf.Lerp(color.a, destination_alpha, waitTime / duration);

@@ -23,20 +23,20 @@ public class Flashing : MonoBehaviour
     /// </summary>
     public void Flash(float up_time, float down_time)
     {
-        StopCoroutine("FlashingCylcle");
+        StopCoroutine("FlashingCycle");
         this.up_time = up_time;
         this.down_time = down_time;
         Color color = image.color;
         color.a = 0f;
         image.color = color;
-        StartCoroutine("FlashingCylcle");
+        StartCoroutine("FlashingCycle");
     }
 
     /// <summary>
     /// Fades up over about up_time, then down over about down_time, snapping alpha to 1 and then to
     /// 0 at each end.
     /// </summary>
-    private IEnumerator FlashingCylcle()
+    private IEnumerator FlashingCycle()
     {
         float t = 0f;
         while (1f - image.color.a > 0.1f)

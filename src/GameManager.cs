@@ -73,7 +73,7 @@ public class GameManager : MonoBehaviour
     private int current_n_easy;
     private int current_n_hard;
     private bool getHard;
-    private int coniGainIncrement;
+    private int coinGainIncrement;
     public Vector3 playerDestPos;
     private bool correct = false;
     private bool timeOut = false;
@@ -151,7 +151,7 @@ public class GameManager : MonoBehaviour
                 score = new int[diff_map.Count];
                 // One coin step per five levels, cast down to an int. Example: 12 levels gives 2,
                 // and 4 levels gives 0.
-                coniGainIncrement = (int)(diff_map.Count / 5f);
+                coinGainIncrement = (int)(diff_map.Count / 5f);
                 maxProblems = diff_map[current_level].Count;
 
                 break;
@@ -167,7 +167,7 @@ public class GameManager : MonoBehaviour
                 exercise_ops = JSONHandler.GetOperators();
                 current_problem = generator.GenerateRoom(new ProblemInput(string.Empty, string.Empty, local_diff, exercise_ops, exercise_ops.Length), selected_difficulty);
                 monsterBarUI.gameObject.SetActive(false);
-                coniGainIncrement = (int)(maxProblems / 5f);
+                coinGainIncrement = (int)(maxProblems / 5f);
                 break;
             case GameModes.HOMEWORK:
                 string path = FileHandler.GetString("Map");
@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
                 current_problem = map[current_level][current_room];
                 score = new int[map.Count];
                 monsterBarUI.gameObject.SetActive(false);
-                coniGainIncrement = (int)(map.Count / 5f);
+                coinGainIncrement = (int)(map.Count / 5f);
                 break;
         }
 
@@ -211,7 +211,7 @@ public class GameManager : MonoBehaviour
 
         ResetTextMesh();
         SetTextMesh();
-        StartCoroutine("MainCicle");
+        StartCoroutine("MainCycle");
     }
 
     public void TimerOut()
@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
 
     #region general_functions
 
-    IEnumerator MainCicle()
+    IEnumerator MainCycle()
     {
         blackScreen.SetActive(true);
         blackScreen.GetComponent<Fading>().FadingIn();
@@ -603,10 +603,10 @@ public class GameManager : MonoBehaviour
 
     bool coinGained()
     {
-        // Divides by coniGainIncrement, which is (count / 5) cast to int. With fewer than five
+        // Divides by coinGainIncrement, which is (count / 5) cast to int. With fewer than five
         // levels or problems that is 0, and the modulo then throws. In ENDLESS the value is never
         // set and stays 0.
-        return problemsSolved % coniGainIncrement == 0;
+        return problemsSolved % coinGainIncrement == 0;
     }
 
 
@@ -718,7 +718,7 @@ public class GameManager : MonoBehaviour
         {
             // Writes the three answers clockwise starting one step after the entrance, so the
             // entrance door never shows an answer. This order must match the answer id worked out
-            // in MainCicle.
+            // in MainCycle.
             solutions[((int)entrance_direction + index + 1) % 4].text = current_problem.solutions[index].text;
         }
         // The correct answer sits current_problem.correct steps after the first door. Example:
@@ -745,7 +745,7 @@ public class GameManager : MonoBehaviour
     private void GameOver()
     {
         Singleton<NetworkManager>.Instance.SendSessionReport(problemsSolved, problemsPassed, monsterBarUI.monsterDistance, totalScore, current_level);
-        StopCoroutine("MainCicle");
+        StopCoroutine("MainCycle");
 
 
 
@@ -780,7 +780,7 @@ public class GameManager : MonoBehaviour
     void EndExercise()
     {
         Singleton<NetworkManager>.Instance.SendSessionReport(problemsSolved, problemsPassed, monsterBarUI.monsterDistance, totalScore, current_level);
-        StopCoroutine("MainCicle");
+        StopCoroutine("MainCycle");
 
         room_ui.SetActive(false);
 

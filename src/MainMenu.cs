@@ -204,7 +204,7 @@ public class MainMenu : MonoBehaviour {
     {
         Debug.Log("Quitting application");
         // Waits for pending network sends so quitting does not cut off a report.
-        while (netManager.isSendigData)
+        while (netManager.isSendingData)
             yield return null;
         Application.Quit();
     }

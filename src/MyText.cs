@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public   class MyText : MonoBehaviour {
 
-    List<Image> charachters = new List<Image>();
+    List<Image> characters = new List<Image>();
 
     [SerializeField]
     Sprite default_char;
@@ -197,7 +197,7 @@ public   class MyText : MonoBehaviour {
         newChar.transform.localRotation = transform.localRotation;
 
         Image image = newChar.AddComponent<Image>();
-        charachters.Add(image);
+        characters.Add(image);
 
         // All font sprites are loaded for every character; the +1 below skips the first loaded
         // object, which must not be a glyph.
@@ -228,7 +228,7 @@ public   class MyText : MonoBehaviour {
     }
 
     void ColorText() {
-        foreach (Image image in charachters) {
+        foreach (Image image in characters) {
             image.color = _color;
         }
     }
@@ -237,7 +237,7 @@ public   class MyText : MonoBehaviour {
     /// Does not reapply the 1.5 enlargement, so fallback glyphs shrink back after a resize.
     /// </summary>
     void ResizeText() {
-        foreach (Image image in charachters) {
+        foreach (Image image in characters) {
 
             Vector2 size = new Vector2(image.sprite.rect.width / sizeK * _font_size,
                 image.sprite.rect.height / sizeK * _font_size);
@@ -259,7 +259,7 @@ public   class MyText : MonoBehaviour {
 
             Vector2 size_sum = Vector2.zero;
 
-            foreach(Image image in charachters) {
+            foreach(Image image in characters) {
 
                 size_sum += image.GetComponent<RectTransform>().sizeDelta;
 
@@ -279,13 +279,13 @@ public   class MyText : MonoBehaviour {
 
     void Clean() {
 
-        foreach(Image image in charachters) {
+        foreach(Image image in characters) {
             // DestroyImmediate lets the text be redrawn within the same frame without old glyphs
             // lingering.
             DestroyImmediate(image.gameObject);
         }
 
-        charachters.Clear();
+        characters.Clear();
     }
 
 }

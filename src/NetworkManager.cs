@@ -26,7 +26,7 @@ public class NetworkConfig {
 public class NetworkManager : Singleton<NetworkManager>
 {
     private static bool sessionEndSent = false;
-    private bool _sendig_data;
+    private bool _sending_data;
     private User current_user;
     private Dictionary<string, string> login_pars;
     private string current_session;
@@ -114,11 +114,11 @@ public class NetworkManager : Singleton<NetworkManager>
         }
     }
 
-    public bool isSendigData
+    public bool isSendingData
     {
         get
         {
-            return _sendig_data;
+            return _sending_data;
         }
     }
 
@@ -217,9 +217,9 @@ public class NetworkManager : Singleton<NetworkManager>
 
     IEnumerator WaitForRequest(WWW www, Action<NetErrors> error)
     {
-        _sendig_data = true;
+        _sending_data = true;
         yield return www;
-        _sendig_data = false;
+        _sending_data = false;
         // check for errors
         if (www.error == null)
         {
@@ -470,9 +470,9 @@ public class NetworkManager : Singleton<NetworkManager>
             WWW www;
             do {
                 www = new WWW(data.url, form);
-                _sendig_data = true;
+                _sending_data = true;
                 yield return www;
-                _sendig_data = false;
+                _sending_data = false;
 
                 // check for errors
                 if (www.error == null)

@@ -7,7 +7,7 @@ public class PlayerMovement : MonoBehaviour
     private float time_step = 0.01f;
     private Animator anim;
     private Vector3 destPos;
-    private bool _intemission_mode;
+    private bool _intermission_mode;
     private bool _moving;
     [SerializeField]
     private float movement_time;
@@ -41,7 +41,7 @@ public class PlayerMovement : MonoBehaviour
     }
 
     public void EnterIntermission() {
-        _intemission_mode = true;
+        _intermission_mode = true;
         anim = player.gameObject.GetComponent<Animator>();
     }
 
@@ -50,7 +50,7 @@ public class PlayerMovement : MonoBehaviour
         _moving = true;
         while (Vector3.Distance(player.position, destPos) > 0.2f)
         {
-            if (_intemission_mode)
+            if (_intermission_mode)
             {
                 player.position = Vector3.MoveTowards(player.position, destPos, time_step / movement_time);
                 yield return wait;

@@ -24,7 +24,7 @@ public class TimerBar : MonoBehaviour
     }
 
     private float elapsed_time;
-    private float _total_epased;
+    private float _total_elapsed;
 
     public float timeLeft
     {
@@ -33,7 +33,7 @@ public class TimerBar : MonoBehaviour
 
     public float totalElapsed
     {
-        get { return _total_epased; }
+        get { return _total_elapsed; }
     }
 
     public float normalTimeLeft
@@ -43,11 +43,11 @@ public class TimerBar : MonoBehaviour
         get { return timeLeft / total_time; }
     }
     
-    private bool horizzontal_timer;
+    private bool horizontal_timer;
 
     void Awake()
     {
-        _total_epased = 0;
+        _total_elapsed = 0;
         total_time = 1f;
         elapsed_time = 0;
         _started = false;
@@ -79,7 +79,7 @@ public class TimerBar : MonoBehaviour
     {
         float length;
         Vector2 newSize;
-        if (horizzontal_timer)
+        if (horizontal_timer)
         {
             length = (total_time - elapsed_time) * frame.rect.width / total_time;
             newSize = new Vector2 (length, frame.rect.height);
@@ -96,7 +96,7 @@ public class TimerBar : MonoBehaviour
     {
         float offset;
         Vector2 newPos;
-        if (horizzontal_timer)
+        if (horizontal_timer)
         {
             // Horizontal bar starts half a frame width to the left and slides left by its share of
             // elapsed time.
@@ -114,10 +114,10 @@ public class TimerBar : MonoBehaviour
     /// <summary>
     /// Actions accumulate with each call; the orientation is taken from the latest call.
     /// </summary>
-    public void LinkTimeOut(TimeOutAction action, bool horizzontal = true)
+    public void LinkTimeOut(TimeOutAction action, bool horizontal = true)
     {
         time_out += action;
-        this.horizzontal_timer = horizzontal;
+        this.horizontal_timer = horizontal;
     }
 
     /// <summary>
@@ -140,7 +140,7 @@ public class TimerBar : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        _total_epased += elapsed_time;
+        _total_elapsed += elapsed_time;
         elapsed_time = 0;
         MoveBar();
     }

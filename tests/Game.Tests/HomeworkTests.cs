@@ -138,13 +138,13 @@ public class HomeworkTests : Play, IDisposable
         if (from == 0)
         {
             Until(() => Shown("LessonSelect"), 1f);
-            Await(() => !NetworkManager.Instance.isSendigData); // a first login's root password fetch
+            Await(() => !NetworkManager.Instance.isSendingData); // a first login's root password fetch
             int opened = server.Sessions.Count + 1;
             Do("click Additions");
             Player.Click("Select");
             chosen?.Invoke();
             Engine.Frame(Step);
-            Await(() => server.Sessions.Count == opened && !NetworkManager.Instance.isSendigData); // the session is open
+            Await(() => server.Sessions.Count == opened && !NetworkManager.Instance.isSendingData); // the session is open
         }
         for (int i = from; i < rooms; i++)
         {
@@ -238,7 +238,7 @@ public class HomeworkTests : Play, IDisposable
         Do("click Pause");
         int fetched = server.Requests.Count(r => r == "getRootPass.php");
         Engine.Frame(600f); // the saved users' root passwords are fetched again
-        Await(() => server.Requests.Count(r => r == "getRootPass.php") == fetched + 2 && !NetworkManager.Instance.isSendigData);
+        Await(() => server.Requests.Count(r => r == "getRootPass.php") == fetched + 2 && !NetworkManager.Instance.isSendingData);
         Do("click Resume");
         PlayAdditions(2, 1);
         Await(() => server.Statistics.Count == 2);
