@@ -82,7 +82,7 @@ public class EndLevelReport : MonoBehaviour
                 badges[i].sprite = badge_empty;
             }
         }
-        // All layers start hidden and are faded in by GameOverCycle in order: screen, then text,
+        // All layers start hidden and are faded in by EndLevelCycle in order: screen, then text,
         // then report.
         end_level_screen.alpha = 0f;
         end_level_text.alpha = 0f;
@@ -91,7 +91,7 @@ public class EndLevelReport : MonoBehaviour
         {
             end_level_screen.GetComponent<Image>().sprite = monster_near_sprite;
         }
-        StartCoroutine("GameOverCycle");
+        StartCoroutine("EndLevelCycle");
         return gained_badges;
     }
 
@@ -99,7 +99,7 @@ public class EndLevelReport : MonoBehaviour
     /// Each loop moves alpha a fixed fraction toward the target per wait and stops within 0.1, then
     /// snaps to the exact value.
     /// </summary>
-    private IEnumerator GameOverCycle()
+    private IEnumerator EndLevelCycle()
     {
         while (Mathf.Abs(end_level_screen.alpha - 1f) > 0.1f)
         {

@@ -106,31 +106,31 @@ public class PlayerMovement : MonoBehaviour
         destPos = pos;
         if (goBack)
         {
-            Vector3 eggPos = player.position;
+            Vector3 entryPos = player.position;
            
             switch(movement_dir){
                 case Direction.UP:
-                    eggPos.z = -eggPos.z;player.localRotation = Quaternion.Euler(0f, 0f, 0f);
+                    entryPos.z = -entryPos.z;player.localRotation = Quaternion.Euler(0f, 0f, 0f);
                 break;
                 
                 case Direction.RIGHT:
-                    eggPos.x = -eggPos.x;
+                    entryPos.x = -entryPos.x;
                     player.localRotation = Quaternion.Euler(0f, 90f, 0f);
                 break;
 
                 case Direction.DOWN:
-                    eggPos.z = -eggPos.z;
+                    entryPos.z = -entryPos.z;
                     player.localRotation = Quaternion.Euler(0f, 180f, 0f);
                 break;
 
                 case Direction.LEFT:
-                    eggPos.x = -eggPos.x;
+                    entryPos.x = -entryPos.x;
                     player.localRotation = Quaternion.Euler(0f, 270f, 0f);
                 break;
             }
 
             anim.Play("Move");
-            player.position = eggPos;
+            player.position = entryPos;
             anim.speed = 1;
         }
         StartCoroutine(Move(goBack));
