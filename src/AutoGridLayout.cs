@@ -24,33 +24,32 @@ public class AutoGridLayout : GridLayoutGroup
 	public override void CalculateLayoutInputHorizontal()
 	{
 		base.CalculateLayoutInputHorizontal();
-		float num = -1f;
-		float num2 = -1f;
+		float columns = -1f;
+		float rows = -1f;
 		// Only one dimension is fixed; the other is derived from child count, at least 1. Example:
 		// 7 children with 3 columns gives ceil(7/3) = 3 rows.
 		if (m_IsColumn)
 		{
-			num = m_Column;
+			columns = m_Column;
 			// A zero or negative count from the inspector is clamped to 1 to avoid dividing by
 			// zero.
-			if (num <= 0f)
+			if (columns <= 0f)
 			{
-				num = 1f;
+				columns = 1f;
 			}
-			num2 = Mathf.Max(1, Mathf.CeilToInt((float)base.transform.childCount / num));
+			rows = Mathf.Max(1, Mathf.CeilToInt(transform.childCount / columns));
 		}
 		else
 		{
-			num2 = m_Row;
-			if (num2 <= 0f)
+			rows = m_Row;
+			if (rows <= 0f)
 			{
-				num2 = 1f;
+				rows = 1f;
 			}
-			num = Mathf.Max(1, Mathf.CeilToInt((float)base.transform.childCount / num2));
+			columns = Mathf.Max(1, Mathf.CeilToInt(transform.childCount / rows));
 		}
-		float y = base.rectTransform.rect.height - (num2 - 1f) * base.spacing.y - (float)(base.padding.top + base.padding.bottom);
-		float x = base.rectTransform.rect.width - (num - 1f) * base.spacing.x - (float)(base.padding.right + base.padding.left);
-		Vector2 cellSize = new Vector2(x / num, y / num2);
-		base.cellSize = cellSize;
+		float y = rectTransform.rect.height - (rows - 1f) * spacing.y - (padding.top + padding.bottom);
+		float x = rectTransform.rect.width - (columns - 1f) * spacing.x - (padding.right + padding.left);
+		cellSize = new Vector2(x / columns, y / rows);
 	}
 }

@@ -26,17 +26,17 @@ public class AutoResize : MonoBehaviour
     {
         rect = GetComponent<RectTransform>();
         // Aspect ratio of the screen, e.g. 1920/1080 gives about 1.78.
-        float num = (float)Screen.width / Screen.height;
-        Debug.Log(num);
+        float screen_ratio = (float)Screen.width / Screen.height;
+        Debug.Log(screen_ratio);
         // Scaling only applies when the screen is at least as wide as ratio; narrower screens keep
         // their current scale.
-        if (num >= ratio.x / ratio.y)
+        if (screen_ratio >= ratio.x / ratio.y)
         {
             if (screen_scale)
             {
                 // Shrinks width so content sized for compare_ratio fits. Example: 2400x1080 with
                 // 16:9 gives 1080*16/9/2400 = 0.8.
-                rect.localScale = new Vector3((float)Screen.height * compare_ratio.x / compare_ratio.y / (float)Screen.width, 1f, 1f);
+                rect.localScale = new Vector3(Screen.height * compare_ratio.x / compare_ratio.y / Screen.width, 1f, 1f);
             }
             else
             {

@@ -33,10 +33,9 @@ public class ExerciseMenu : MonoBehaviour
         get
         {
             bool result = false;
-            bool[] array = op_selected;
-            foreach (bool flag in array)
+            foreach (bool selected in op_selected)
             {
-                if (flag)
+                if (selected)
                 {
                     result = true;
                 }
@@ -124,30 +123,29 @@ public class ExerciseMenu : MonoBehaviour
         {
             return;
         }
-        int num = 0;
-        bool[] array = op_selected;
-        foreach (bool flag in array)
+        int count = 0;
+        foreach (bool selected in op_selected)
         {
-            if (flag)
+            if (selected)
             {
-                num++;
+                count++;
             }
         }
-        Operators[] array2 = new Operators[num];
-        int num2 = 0;
-        for (int j = 0; j < 4; j++)
+        Operators[] ops = new Operators[count];
+        int added = 0;
+        for (int i = 0; i < 4; i++)
         {
-            if (op_selected[j])
+            if (op_selected[i])
             {
-                array2[num2] = (Operators)j;
-                num2++;
-                Debug.Log("Added :" + (Operators)j);
-                if (num2 == num)
+                ops[added] = (Operators)i;
+                added++;
+                Debug.Log("Added :" + (Operators)i);
+                if (added == count)
                 {
                     break;
                 }
             }
         }
-        mainMenu.FixOperators(array2);
+        mainMenu.FixOperators(ops);
     }
 }

@@ -49,20 +49,20 @@ public class Flashing : MonoBehaviour
             image.color = color;
             yield return null;
         }
-        Color color2 = image.color;
-        color2.a = 1f;
-        image.color = color2;
+        Color opaque = image.color;
+        opaque.a = 1f;
+        image.color = opaque;
         t = 0f;
         while (image.color.a > 0.1f)
         {
             t += Time.deltaTime / down_time;
-            Color color3 = image.color;
-            color3.a = Mathf.Lerp(color3.a, 0f, t);
-            image.color = color3;
+            Color color = image.color;
+            color.a = Mathf.Lerp(color.a, 0f, t);
+            image.color = color;
             yield return null;
         }
-        Color color4 = image.color;
-        color4.a = 0f;
-        image.color = color4;
+        Color clear = image.color;
+        clear.a = 0f;
+        image.color = clear;
     }
 }

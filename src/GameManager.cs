@@ -304,7 +304,6 @@ public class GameManager : MonoBehaviour
                     yield return StartCoroutine(ExitRoom());
 
 
-                    float startWait = Time.time;
                     yield return new WaitUntil(() => !player.moving && !isGamePaused);
 
                     if (!correct)
@@ -366,7 +365,6 @@ public class GameManager : MonoBehaviour
 
                     current_problem = generator.GenerateRoom(new ProblemInput(string.Empty, string.Empty, GetDifficulty(), exercise_ops, exercise_ops.Length), selected_difficulty);
 
-                    float startWait = Time.time;
                     yield return new WaitUntil(() => !player.moving && !isGamePaused);
 
                     if (!correct && selected_mode == GameModes.ENDLESS)
@@ -428,7 +426,6 @@ public class GameManager : MonoBehaviour
                     yield return StartCoroutine(WaitForPause());
                     yield return StartCoroutine(ExitRoom());
 
-                    float startWait = Time.time;
                     yield return new WaitUntil(() => !player.moving && !isGamePaused);
 
                     if (current_level < map.Count && current_room < map[current_level].Count)

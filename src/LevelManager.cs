@@ -115,8 +115,7 @@ public class LevelManager : Singleton<LevelManager> {
         if (isLevelUnlocked(Difficulty.EASY, 2) && !isLevelUnlocked(Difficulty.MEDIUM, 0))
         {
             UnlockLevel(0, Difficulty.MEDIUM);
-            Difficulty tmp = Difficulty.EASY;
-            GetNextDiffUnlock(out tmp);
+            GetNextDiffUnlock(out _);
         }
     }
     /// <summary>

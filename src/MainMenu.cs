@@ -230,7 +230,7 @@ public class MainMenu : MonoBehaviour {
         }        
         if (overwrite || FindObjectsOfType(typeof(PopUpMessage)).Length == 0)
         {
-            currentPopUp = (GameObject)Instantiate(popUpPrefab);
+            currentPopUp = Instantiate(popUpPrefab);
             currentPopUp.transform.localScale = Vector3.one;
             currentPopUp.GetComponent<PopUpMessage>().SetText(message, msg_size, ok_message, ok_msg_size);
         }

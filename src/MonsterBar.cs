@@ -85,7 +85,7 @@ public   class MonsterBar : MonoBehaviour {
 
 			for (int i = 0; i < 7; i++) {
 
-				GameObject cellObject = Instantiate (cellPrefab) as GameObject;
+				GameObject cellObject = Instantiate (cellPrefab);
 				cellObject.transform.SetParent (cells_container);
                 cellObject.transform.localScale = new Vector3(1, 1, 1);
 				cellObject.transform.localPosition = cell (i);
@@ -165,7 +165,7 @@ public   class MonsterBar : MonoBehaviour {
 
 		// A new cell is added every cycle and MoveMonster removes the first one, keeping the count
 		// steady.
-		GameObject newCell = Instantiate (cellPrefab) as GameObject;
+		GameObject newCell = Instantiate (cellPrefab);
 		newCell.transform.SetParent (cells_container);
 		newCell.transform.localScale = Vector3.one;
 		newCell.transform.localPosition = cell_positions [7];

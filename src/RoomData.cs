@@ -46,7 +46,7 @@ public class RoomData
     /// The difficulty argument is not used; a stored "0" is turned into 15 seconds, and a
     /// non-numeric _time makes int.Parse throw.
     /// </summary>
-    public int GetTime(global::Difficulty diff)
+    public int GetTime(Difficulty diff)
     {
         if (this._time == "0")
             this._time = "15";
