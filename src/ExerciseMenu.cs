@@ -50,9 +50,9 @@ public class ExerciseMenu : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        op_selected = new bool[4];
+        op_selected = new bool[(int)Operators.NUMBER_OF_OPERATORS];
         forward.interactable = false;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)Operators.NUMBER_OF_OPERATORS; i++)
         {
             op_selected[i] = false;
             buttons[i].color = default_color;
@@ -62,9 +62,9 @@ public class ExerciseMenu : MonoBehaviour
 
     private void Start()
     {
-        op_selected = new bool[4];
+        op_selected = new bool[(int)Operators.NUMBER_OF_OPERATORS];
         forward.interactable = false;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)Operators.NUMBER_OF_OPERATORS; i++)
         {
             op_selected[i] = false;
             buttons[i].color = default_color;
@@ -133,7 +133,7 @@ public class ExerciseMenu : MonoBehaviour
         }
         Operators[] ops = new Operators[count];
         int added = 0;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)Operators.NUMBER_OF_OPERATORS; i++)
         {
             if (op_selected[i])
             {

@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
                 monsterBarUI.SetDistance(2);
                 problemStatement.fontSize--;
                 // Assumes four answer labels, one per direction.
-                for (int index = 0; index < 4; index++)
+                for (int index = 0; index < (int)Direction.NUMBER_OF_DIRECTIONS; index++)
                 {
                     solutions[index].fontSize--;
                 }
@@ -235,7 +235,7 @@ public class GameManager : MonoBehaviour
         {
             keyPressed = false;
             correct = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)Direction.NUMBER_OF_DIRECTIONS; i++)
             {
                 Direction selectedDirection = (Direction)i;
                 if (InputManager.Instance.DirectionSelected(selectedDirection))
@@ -520,7 +520,7 @@ public class GameManager : MonoBehaviour
             timeOver.SetActive(true);
         }
 
-        for (int index = 0; index < 4; index++)
+        for (int index = 0; index < (int)Direction.NUMBER_OF_DIRECTIONS; index++)
         {
             solutions[index].gameObject.SetActive(false);
         }
@@ -620,7 +620,7 @@ public class GameManager : MonoBehaviour
 
         doors[(int)entrance_direction].Play("Closing");
         problemStatement.gameObject.SetActive(true);
-        for (int index = 0; index < 4; index++)
+        for (int index = 0; index < (int)Direction.NUMBER_OF_DIRECTIONS; index++)
         {
             solutions[index].gameObject.SetActive(true);
             solutions[index].color = Color.white;
@@ -726,7 +726,7 @@ public class GameManager : MonoBehaviour
     void ResetTextMesh()
     {
         problemStatement.text = string.Empty;
-        for (int index = 0; index < 4; index++)
+        for (int index = 0; index < (int)Direction.NUMBER_OF_DIRECTIONS; index++)
         {
             solutions[index].text = string.Empty;
         }

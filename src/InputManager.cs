@@ -34,9 +34,9 @@ public class InputManager : MonoBehaviour
         instance = this;
 
         gm = GameManager.Instance;
-        swiped = new bool[4];
-        key_down = new bool[4];
-        for (int i = 0; i < 4; i++)
+        swiped = new bool[(int)Direction.NUMBER_OF_DIRECTIONS];
+        key_down = new bool[(int)Direction.NUMBER_OF_DIRECTIONS];
+        for (int i = 0; i < (int)Direction.NUMBER_OF_DIRECTIONS; i++)
         {
             swiped[i] = false;
             key_down[i] = false;
@@ -56,7 +56,7 @@ public class InputManager : MonoBehaviour
     {
         if (timer.started)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)Direction.NUMBER_OF_DIRECTIONS; i++)
             {
                 if (i != (int)dir)
                 {
@@ -76,7 +76,7 @@ public class InputManager : MonoBehaviour
     /// </summary>
     void KeySensing(Direction dir)
     {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)Direction.NUMBER_OF_DIRECTIONS; i++)
         {
             if (i != (int)dir)
             {

@@ -239,7 +239,7 @@ public class MainMenu : MonoBehaviour {
     {
         modeMenu.SetActive(false);
 
-        FileHandler.SetInt("Mode", 0);
+        FileHandler.SetInt("Mode", (int)GameModes.STORY);
         diffMenu.GetComponent<ScreenBack>().caller = modeMenu;
         //Go to diff only if the enigma is unlocked
         if (LevelManager.Instance.isLevelUnlocked(Difficulty.MEDIUM, 0))
@@ -250,18 +250,18 @@ public class MainMenu : MonoBehaviour {
         else if(LevelManager.Instance.isLevelUnlocked(Difficulty.EASY, 1))
         {
             selected_mode = GameModes.STORY;
-            FileHandler.SetInt("Diff", 0);
+            FileHandler.SetInt("Diff", (int)Difficulty.EASY);
             storyMenu.SetActive(true);
             storyMenu.GetComponent<StoryMenu>().Fill(Difficulty.EASY);
             storyMenu.GetComponent<ScreenBack>().caller = modeMenu;
         }
         else
         {
-            FileHandler.SetInt("Diff", 0);
+            FileHandler.SetInt("Diff", (int)Difficulty.EASY);
             // CurrentLevel 1 makes StartGame load the introduction scene.
             FileHandler.SetInt("CurrentLevel", 1);
             selected_mode = GameModes.STORY;
-            FileHandler.SetInt("Mode", 0);
+            FileHandler.SetInt("Mode", (int)GameModes.STORY);
             StartGame(Difficulty.EASY);
         }
         

@@ -397,7 +397,7 @@ public class NetworkManager : Singleton<NetworkManager>
     /// <param name="mode">Selected Mode</param>
     public void SendNewGameReport(Difficulty diff, GameModes mode) {
         sessionEndSent = false;
-        if (FileHandler.GetInt("Mode") == 1 && !Singleton<GlobalFlags>.Instance.LIM && !current_user.teacher)
+        if (FileHandler.GetInt("Mode") == (int)GameModes.HOMEWORK && !Singleton<GlobalFlags>.Instance.LIM && !current_user.teacher)
         {
             Debug.Log("Session Started");
             ProblemSolutionData data = new ProblemSolutionData();
