@@ -193,4 +193,24 @@ public class RulesTests : Play
     {
         return new User { id = id, subus_id = subId, username = "user" + subId, password = password, root_pass = "root " + password };
     }
+
+    [Fact]
+    public void DecompressKeysGivesBackTheKeysCompressed()
+    {
+        JSONHandler.CompressKeys("k", new[] { "a", "b", "c" });
+        Assert.Equal(new object[] { "a", "b", "c" }, JSONHandler.DecompressKeys("k").ToArray());
+        JSONHandler.CompressKeys("k", new string[0]);
+        Assert.Empty(JSONHandler.DecompressKeys("k"));
+    }
+
+    [Fact]
+    public void FirstAnswerIsReadAndSetAtIndexZero()
+    {
+        RoomData room = new RoomData("1", "r", "2 + 5 = ?", "15", "0");
+        room.AddAnswer(new Answer("11", "1", "7", false));
+        room.AddAnswer(new Answer("12", "1", "8", true));
+        Assert.Equal("7", room.GetAnswer(0).text);
+        room.SetCorrect(0);
+        Assert.Equal(0, room.correct);
+    }
 }

@@ -267,4 +267,16 @@ public class StoryTests : Play
         Assert.True(Shown("Camera" + ratio) && Camera.main.name == "Camera" + ratio);
         Assert.Equal(room, Game.room_mesh.transform.localScale.x, 3);
     }
+
+    [Fact]
+    public void TapRightOfCentreBelowTheDiagonalPicksTheRightDoor()
+    {
+        FileHandler.SetInt("Mode", (int)GameModes.ENDLESS);
+        Load("3DMainGame");
+        Until(() => Find<TimerBar>().started);
+
+        // Viewport (0.95, 0.8) less the centre is (0.45, 0.3): below y = x, above y = -x.
+        Do("tap 1824 864");
+        Assert.True(InputManager.Instance.DirectionSelected(Direction.RIGHT));
+    }
 }
