@@ -9,7 +9,7 @@ public class ScrollView : MonoBehaviour
     public RectTransform content, mask;
 
     private float scrollPosition;
-    private Vector2 start, lastPositon;
+    private Vector2 start, lastPosition;
     private bool touched;
 
     // Start is called before the first frame update
@@ -38,7 +38,7 @@ public class ScrollView : MonoBehaviour
             touched = false;
 
         // Updates only when the pointer moved more than 0.1 world units since the last frame.
-        if (touched && Vector2.Distance(lastPositon, point) > .1f)
+        if (touched && Vector2.Distance(lastPosition, point) > .1f)
         {
             // The offset added each frame is measured from the press point or the last step's.
             if (scrollPosition <= Mathf.Abs(content.rect.height - mask.rect.height)
@@ -58,6 +58,6 @@ public class ScrollView : MonoBehaviour
         }
 
         // Recorded every frame, touched or not, so movement is measured frame to frame.
-        lastPositon = point;
+        lastPosition = point;
     }
 }
