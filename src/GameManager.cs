@@ -477,7 +477,7 @@ public class GameManager : MonoBehaviour
 
             int level = FileHandler.GetInt("CurrentLevel");
             end_level_report = Instantiate(endLevelReportPrefab);
-            end_level_report.transform.localScale = new Vector3(1, 1, 1);
+            end_level_report.transform.localScale = Vector3.one;
 
             // The monster being within 2 steps is passed to the report as a flag.
             int coins = end_level_report.GetComponent<EndLevelReport>().InitReport(problemsSolved, maxProblems, timer.totalElapsed, totalScore, monsterBarUI.monsterDistance <= 2, BeginNextLevel);
@@ -749,7 +749,7 @@ public class GameManager : MonoBehaviour
         room_ui.SetActive(false);
         player_obj.SetActive(false);
         GameObject report = Instantiate(gameOverReportPrefab);
-        report.transform.localScale = new Vector3(1, 1, 1);
+        report.transform.localScale = Vector3.one;
         if (selected_mode != GameModes.ENDLESS)
         {
             report.GetComponent<GameOverReport>().InitReport(totalScore, RestartLevel, false);
@@ -788,7 +788,7 @@ public class GameManager : MonoBehaviour
         pauseMenu.SetActive(false);
 
         GameObject report = Instantiate(endGameReportPrefab);
-        report.transform.localScale = new Vector3(1, 1, 1);
+        report.transform.localScale = Vector3.one;
         report.GetComponent<EndGameReport>().InitReport(problemsSolved, maxProblems, timer.totalElapsed, totalScore);
 
         Singleton<AudioManager>.Instance.PlaySound(Sound.VICTORY, true, true);

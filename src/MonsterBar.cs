@@ -87,7 +87,7 @@ public   class MonsterBar : MonoBehaviour {
 
 				GameObject cellObject = Instantiate (cellPrefab);
 				cellObject.transform.SetParent (cells_container);
-                cellObject.transform.localScale = new Vector3(1, 1, 1);
+                cellObject.transform.localScale = Vector3.one;
 				cellObject.transform.localPosition = cell (i);
 
 				cells.Add (cellObject.transform);

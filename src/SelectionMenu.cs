@@ -53,7 +53,7 @@ public class SelectionMenu : MonoBehaviour
             GameObject element = Instantiate(baseElement);
 
             element.transform.SetParent(contentPanel);
-            element.transform.localScale = new Vector3(1, 1, 1);
+            element.transform.localScale = Vector3.one;
 
             element.GetComponent<SelectionMenuElement>().Init(database[i].name, this, database[i].id);
             

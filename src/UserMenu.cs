@@ -80,7 +80,7 @@ public class UserMenu : MonoBehaviour
             GameObject element = Instantiate(user_element_base);
 
             element.transform.SetParent(contentPanel);
-            element.transform.localScale = new Vector3(1, 1, 1);
+            element.transform.localScale = Vector3.one;
 
             
             element.GetComponent<UserElement>().Link(this, database[i]);
