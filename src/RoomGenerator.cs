@@ -165,7 +165,7 @@ public class RoomGenerator : MonoBehaviour
         if ((Mathf.Abs(d1 - d2) < 0.1f || Mathf.Abs(d2) < 0.1f))                    // prevents having another equal solution
             d1 += 0.2f;
         // then places where the right solution should be
-        ans_place = rng.Next(0, 3);                                        // in random of the 3 places
+        ans_place = rng.Next(0, 3);                                             // in random of the 3 places
         int ansa, ansb;
         // A distractor is s scaled by (1 + d1); with s = 20 and d1 = -0.3 it is 14.
         ansa = (int)(s + d1 * s);
